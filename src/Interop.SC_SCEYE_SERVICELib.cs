@@ -159,6 +159,25 @@ namespace SC_SCEYE_SERVICELib
             ref object aSafeArrayData);
     }
 
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch),
+     TypeLibType(4096)]
+    public interface _ISceyeServerEvents
+    {
+    }
+
+    [ComVisible(false),
+     TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _ISceyeServerEvents_Event
+    {
+    }
+
+    [ComImport,
+     Guid("887D75B4-C4DF-4638-A07D-105D6A11E4FF"),
+     CoClass(typeof(SceyeServerClass))]
+    public interface SceyeServer : ISceyeServer, _ISceyeServerEvents_Event
+    {
+    }
+
     [ComImport]
     [Guid("0E58AE98-3CD0-4BFC-9A72-2AA5562FFE49")]
     [TypeLibType(2)]
