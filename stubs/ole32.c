@@ -29,7 +29,7 @@ static const Settings START = {50, 0, 1, 0, 0, 0, 0};
 
 static struct {
     void **vtbl;
-    int pids[64], clients, connected, playing, frozen, frame, frames;
+    int pids[64], clients, connected, playing, frozen, frame;
     int calibrations, captures, commands, snapshots;
     Settings s;
     VARIANT command, snapshot;
@@ -60,7 +60,7 @@ static int bytes(void) { return W * H * (S.s.colour ? 3 : 1); }
 static int next_frame(void)
 {
     if (!S.playing || !S.connected || S.frozen) return 0;
-    S.frame++, S.frames++;
+    S.frame++;
     return 1;
 }
 
@@ -95,7 +95,7 @@ static HRESULT ReleaseSnapshot(void *self) { S.frozen = 0; return 0; }
 static HRESULT GetServiceStatus(void *self, P clients, P connection, P button, P stream, P frames, P bad)
 {
     *clients = S.clients, *connection = S.connected, *button = 0;
-    *stream = S.playing, *frames = S.frames, *bad = 0;
+    *stream = S.playing, *frames = S.frame, *bad = 0;
     return 0;
 }
 static HRESULT StopService(void *self) { S.clients = 0, S.playing = 0; return 0; }
@@ -155,10 +155,10 @@ static HRESULT GetCamType(void *self, P v) { *v = 2; return 0; }
 static HRESULT GetSceyeServiceStatus(void *self, VARIANT *out)
 {
     char text[512];
-    snprintf(text, sizeof text, "clients=%d driver=%d stream=%d frozen=%d frame=%d frames=%d "
+    snprintf(text, sizeof text, "clients=%d driver=%d stream=%d frozen=%d frames=%d "
         "brightness=%d zoom=%d colour=%d histogram=%d autolaser=%d laser=%d led=%d "
         "calibrations=%d captures=%d commands=%d snapshots=%d",
-        S.clients, S.connected, S.playing, S.frozen, S.frame, S.frames,
+        S.clients, S.connected, S.playing, S.frozen, S.frame,
         S.s.brightness, S.s.zoom, S.s.colour, S.s.histogram, S.s.autolaser, S.s.laser, S.s.led,
         S.calibrations, S.captures, S.commands, S.snapshots);
     memset(out, 0, sizeof *out);
