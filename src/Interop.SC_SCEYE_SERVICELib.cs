@@ -17,7 +17,7 @@ namespace SC_SCEYE_SERVICELib
 
     [ComImport,
      Guid("887D75B4-C4DF-4638-A07D-105D6A11E4FF"), 
-     TypeLibType(4160)]
+     TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
     public interface ISceyeServer
     {
         [DispId(1)]
@@ -160,7 +160,7 @@ namespace SC_SCEYE_SERVICELib
     }
 
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch),
-     TypeLibType(4096)]
+     TypeLibType(TypeLibTypeFlags.FDispatchable)]
     public interface _ISceyeServerEvents
     {
     }
@@ -180,7 +180,7 @@ namespace SC_SCEYE_SERVICELib
 
     [ComImport]
     [Guid("0E58AE98-3CD0-4BFC-9A72-2AA5562FFE49")]
-    [TypeLibType(2)]
+    [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ComSourceInterfaces(
         "SC_SCEYE_SERVICELib._ISceyeServerEvents\0\0")]
     [ClassInterface(ClassInterfaceType.None)]
