@@ -9,7 +9,6 @@
 #include <string.h>
 
 typedef int32_t HRESULT;
-typedef int *P;
 typedef struct { uint16_t vt, r[3]; union { int32_t i; uint16_t *s; void *p[2]; } u; } VARIANT;
 enum { VT_I4 = 3, VT_BSTR = 8, W = 640, H = 480, SERIAL = 100234 };
 #define E_INVALIDARG ((HRESULT)0x80070057)
@@ -36,7 +35,7 @@ static struct {
 } S;
 
 static HRESULT notimpl(void) { return E_NOTIMPL; }
-static uint32_t AddRef(void *self) { return 2; }
+static uint32_t AddRefOrRelease(void *self) { return 2; }
 static HRESULT QueryInterface(void *self, const void *iid, void **out)
 {
     *out = NULL;
@@ -77,22 +76,22 @@ static HRESULT Unregister(void *self, int pid)
 }
 static HRESULT PerformReset(void *self) { S.s = START; return 0; }
 static HRESULT SetBrightness(void *self, int v) { S.s.brightness = v; return 0; }
-static HRESULT GetBrightness(void *self, P v) { *v = S.s.brightness; return 0; }
-static HRESULT GetPreviewFrame(void *self, P id, P buffer, P available)
+static HRESULT GetBrightness(void *self, int *v) { *v = S.s.brightness; return 0; }
+static HRESULT GetPreviewFrame(void *self, int *id, int *buffer, int *available)
 {
     *available = next_frame(), *id = S.frame, *buffer = bytes();
     return 0;
 }
-static HRESULT GetLiveStreamStatus(void *self, P v) { *v = S.playing; return 0; }
-static HRESULT GetButtonStatus(void *self, P v) { *v = 0; return 0; }
-static HRESULT GetConnectionStatus(void *self, P v) { *v = S.connected; return 0; }
+static HRESULT GetLiveStreamStatus(void *self, int *v) { *v = S.playing; return 0; }
+static HRESULT GetButtonStatus(void *self, int *v) { *v = 0; return 0; }
+static HRESULT GetConnectionStatus(void *self, int *v) { *v = S.connected; return 0; }
 static HRESULT Pause(void *self) { S.playing = 0; return 0; }
 static HRESULT Play(void *self) { S.playing = 1; return 0; }
 static HRESULT EnableAutoLaser(void *self, int v) { S.s.autolaser = v; return 0; }
 static HRESULT LaserSwitch(void *self, int v) { S.s.laser = v; return 0; }
 static HRESULT FreezeSnapshot(void *self) { S.frozen = 1; return 0; }
 static HRESULT ReleaseSnapshot(void *self) { S.frozen = 0; return 0; }
-static HRESULT GetServiceStatus(void *self, P clients, P connection, P button, P stream, P frames, P bad)
+static HRESULT GetServiceStatus(void *self, int *clients, int *connection, int *button, int *stream, int *frames, int *bad)
 {
     *clients = S.clients, *connection = S.connected, *button = 0;
     *stream = S.playing, *frames = S.frame, *bad = 0;
@@ -100,12 +99,12 @@ static HRESULT GetServiceStatus(void *self, P clients, P connection, P button, P
 }
 static HRESULT StopService(void *self) { S.clients = 0, S.playing = 0; return 0; }
 static HRESULT SetZoomMode(void *self, int v) { S.s.zoom = v; return 0; }
-static HRESULT GetServiceKind(void *self, P v) { *v = 1; return 0; }
+static HRESULT GetServiceKind(void *self, int *v) { *v = 1; return 0; }
 static HRESULT ResetCamera(void *self, int style) { S.s = START; return 0; }
 static HRESULT StartDriver(void *self) { S.connected = 1; return 0; }
 static HRESULT StopDriver(void *self) { S.connected = 0; return 0; }
 static HRESULT ShowHistogramm(void *self, int v) { S.s.histogram = v; return 0; }
-static HRESULT GetPreviewFrameExt(void *self, P id, P buffer, P available, P status, P brightness, P bstatus)
+static HRESULT GetPreviewFrameExt(void *self, int *id, int *buffer, int *available, int *status, int *brightness, int *bstatus)
 {
     GetPreviewFrame(self, id, buffer, available);
     *status = S.frozen ? 2 : S.playing, *brightness = S.s.brightness, *bstatus = 0;
@@ -118,16 +117,16 @@ static HRESULT GetCameraDetails(void *self, uint32_t *product, uint32_t *firmwar
     return 0;
 }
 static HRESULT QuickCapture(void *self) { S.captures++; return 0; }
-static HRESULT GetServiceStatus2(void *self, P device, P clients, P connection, P button, P stream, P frames, P bad)
+static HRESULT GetServiceStatus2(void *self, int *device, int *clients, int *connection, int *button, int *stream, int *frames, int *bad)
 {
     *device = 0;
     return GetServiceStatus(self, clients, connection, button, stream, frames, bad);
 }
 static HRESULT LEDSwitch(void *self, int v) { S.s.led = v; return 0; }
-static HRESULT GetLaserStatus(void *self, P v) { *v = S.s.laser; return 0; }
-static HRESULT GetLEDStatus(void *self, P v) { *v = S.s.led; return 0; }
+static HRESULT GetLaserStatus(void *self, int *v) { *v = S.s.laser; return 0; }
+static HRESULT GetLEDStatus(void *self, int *v) { *v = S.s.led; return 0; }
 static HRESULT CalibrateNow(void *self) { S.calibrations++; return 0; }
-static HRESULT GetSharpness(void *self, int left, int top, int width, int height, P across, P down)
+static HRESULT GetSharpness(void *self, int left, int top, int width, int height, int *across, int *down)
 {
     if (left < 0 || top < 0 || width <= 0 || height <= 0 || left + width > W || top + height > H)
         return E_INVALIDARG;
@@ -139,7 +138,7 @@ static HRESULT GetSharpness(void *self, int left, int top, int width, int height
         }
     return 0;
 }
-static HRESULT FreezeSnapshotExt(void *self, P width, P height, P type)
+static HRESULT FreezeSnapshotExt(void *self, int *width, int *height, int *type)
 {
     S.frozen = 1, *width = W, *height = H, *type = S.s.colour;
     return 0;
@@ -151,7 +150,7 @@ static HRESULT GetSerialNumberString(void *self, uint16_t **out)
     *out = bstr(text);
     return 0;
 }
-static HRESULT GetCamType(void *self, P v) { *v = 2; return 0; }
+static HRESULT GetCamType(void *self, int *v) { *v = 2; return 0; }
 static HRESULT GetSceyeServiceStatus(void *self, VARIANT *out)
 {
     char text[512];
@@ -194,7 +193,7 @@ static HRESULT SetSceyeServiceSnapshot(void *self, VARIANT *in, VARIANT *out)
 }
 
 static void *vtbl[] = {
-    QueryInterface, AddRef, AddRef, notimpl, notimpl, notimpl, notimpl,
+    QueryInterface, AddRefOrRelease, AddRefOrRelease, notimpl, notimpl, notimpl, notimpl,
     Register, Unregister, PerformReset, SetBrightness, GetBrightness, GetPreviewFrame,
     GetLiveStreamStatus, GetButtonStatus, GetConnectionStatus, Pause, Play, EnableAutoLaser,
     LaserSwitch, FreezeSnapshot, ReleaseSnapshot, GetServiceStatus, StopService, SetZoomMode,
